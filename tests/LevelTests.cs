@@ -53,14 +53,30 @@ public class LevelTests : Session
     }
 
     [Fact]
+    public void aSlideSendsOutByItsOtherOpenSideAndRefusesTheClosedOnes()
+    {
+        start();
+        playLevel(0);
+        SlideController slide = live<SlideController>();
+        Assert.Equal(new Vector2(0, 1), slide.sendToDirection(new Vector2(.4f, 0)));
+        Assert.Equal(new Vector2(1, 0), slide.sendToDirection(new Vector2(0, 1)));
+        Assert.Equal(new Vector2(), slide.sendToDirection(new Vector2(-1, 0)));
+        Assert.Equal(new Vector2(), slide.sendToDirection(new Vector2(0, -1)));
+    }
+
+    [Fact]
     public void theEnemyIsTurnedByTheSlideAndCarriedOneWayByTheTeleporter()
     {
         start();
         playLevel(0);
         run("swipe up", "swipe left", "swipe up");
         Assert.Equal((tile(1, -1), new Vector2(0, 1)), (enemy.transform.position, enemy.GetComponent<EnemyMovement>().move));
-        run("swipe up", "wait 0.5");
-        Assert.Equal(tile(3, 3), enemy.transform.position);
+        run("swipe up");
+        for (int i = 0; i < 5; i++)
+        {
+            Engine.Frame();
+            Assert.Equal(tile(3, 3), enemy.transform.position);
+        }
         run("swipe up");
         Assert.Equal(tile(3, 4), enemy.transform.position);
     }

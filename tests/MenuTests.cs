@@ -174,8 +174,9 @@ public class MenuTests : Session
         Assert.Contains(" look Green\n", run("show"));
         Assert.Equal("EnemyPurple(Clone)", GameObject.FindGameObjectWithTag("Enemy").name);
 
-        run("menu", "call DataHandler.setPlayerSkin -1", "play");
+        run("menu", "call DataHandler.setPlayerSkin -1", "play", "wait 3");
         Assert.Contains("look Gold", run("show"));
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Enemy"));
     }
 
     [Fact]
