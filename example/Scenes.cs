@@ -51,6 +51,15 @@ public class Scenes
         return t;
     }
 
+    // An orthographic view 11 units high, centred on the origin.
+    static GameObject camera()
+    {
+        GameObject camera = make("Main Camera", null, 0, 0, "MainCamera");
+        camera.transform.position = new Vector3(0, 0, -10);
+        camera.AddComponent<Camera>().orthographicSize = 5.5f;
+        return camera;
+    }
+
     static BoxCollider2D box(GameObject go, float size) => box(go, size, size);
 
     static BoxCollider2D box(GameObject go, float width, float height)
@@ -84,7 +93,7 @@ public class Scenes
         });
         spreader = Engine.Prefab(() => { GameObject s = make("CrystalSpreader"); s.AddComponent<ObjectSpread>().spreadObject = crystal; return s; });
         unlockMessage = Engine.Prefab(() => text("UnlockMessage", null, "Secret unlocked!").gameObject);
-        tapEffect = Engine.Prefab(() => { GameObject e = make("TapEffect"); e.AddComponent<ParticleSystem>(); return e; });
+        tapEffect = Engine.Prefab(() => panel("TapEffect", null));
         objectiveStar = Engine.Prefab(() => panel("Star", null));
         emptyStar = Engine.Prefab(() => panel("EmptyStar", null));
         fullStar = Engine.Prefab(() => { GameObject s = panel("FullStar", null); make("Sparkle", s.transform).AddComponent<ParticleSystem>(); return s; });
@@ -249,10 +258,7 @@ public class Scenes
     // Scene 1: the main menu with its screens, the mode carousel, settings, the currency shop and the store.
     public void menu()
     {
-        GameObject camera = make("Main Camera", null, 0, 0, "MainCamera");
-        camera.transform.position = new Vector3(0, 0, -10);
-        camera.AddComponent<Camera>().orthographicSize = 5.5f;
-        camera.AddComponent<AudioSource>();
+        camera().AddComponent<AudioSource>();
         GameObject music = make("Music");
         music.AddComponent<AudioSource>();
         music.AddComponent<MusicPlayer>();
@@ -345,11 +351,9 @@ public class Scenes
     // Scene 2: the game, for all three modes.
     public void game()
     {
-        GameObject camera = make("Main Camera", null, 0, 0, "MainCamera");
-        camera.transform.position = new Vector3(0, 0, -10);
-        camera.AddComponent<Camera>().orthographicSize = 5.5f;
-        camera.AddComponent<Animator>();
-        camera.AddComponent<CameraShaker>();
+        GameObject view = camera();
+        view.AddComponent<Animator>();
+        view.AddComponent<CameraShaker>();
 
         GameObject managers = make("GameManager");
         GameManager game = managers.AddComponent<GameManager>();

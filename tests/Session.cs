@@ -46,9 +46,12 @@ public abstract class Session : IDisposable
         return condition();
     }
 
+    // No job may log an error or an exception on its way.
     public void Dispose()
     {
+        string[] errors = Engine.errors.ToArray();
         if (host != null) Engine.Reset(0);
         File.Delete(prefs);
+        Assert.Empty(errors);
     }
 }

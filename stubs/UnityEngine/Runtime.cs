@@ -74,7 +74,7 @@ namespace UnityEngine
     {
         static Dictionary<string, object> values;
 
-        public static string path => Environment.GetEnvironmentVariable("PLAYERPREFS_PATH")
+        static string path => Environment.GetEnvironmentVariable("PLAYERPREFS_PATH")
             ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity-standin", "playerprefs.txt");
 
         internal static void reload() { values = null; }
