@@ -158,7 +158,13 @@ public class Scenes
         return o;
     }
 
-    static void block(string name, string tag, Transform parent, int x, int y) => box(make(name, parent, x * tile, y * tile, tag), .3f);
+    // One tile of a level, at tile coordinates.
+    static GameObject block(string name, string tag, Transform parent, int x, int y)
+    {
+        GameObject go = make(name, parent, x * tile, y * tile, tag);
+        box(go, .3f);
+        return go;
+    }
 
     // Reach the goal: a wall above the start, a slide that turns the enemy up, a teleporter pair, a clone.
     GameObject goalLevel()
@@ -171,24 +177,17 @@ public class Scenes
         make("PlayerPosition", level.transform, 0, -3 * tile);
         enemy("Enemy", "Red", make("Enemies", level.transform).transform, new Vector2(4 * tile, -2 * tile)).GetComponent<EnemyMovement>().move = new Vector2(-1, 0);
         make("Crystals", level.transform);
-        GameObject goal = make("Goal", level.transform, -1 * tile, 2 * tile, "Goal");
-        goal.AddComponent<SpriteRenderer>();
-        box(goal, .3f);
+        block("Goal", "Goal", level.transform, -1, 2).AddComponent<SpriteRenderer>();
         block("Wall", "Wall", level.transform, 0, -1);
-        GameObject slide = make("Slide", level.transform, 1 * tile, -2 * tile, "Slide");
-        box(slide, .3f);
-        SlideController s = slide.AddComponent<SlideController>();
+        SlideController s = block("Slide", "Slide", level.transform, 1, -2).AddComponent<SlideController>();
         s.openSideA = new Vector2(1, 0);
         s.openSideB = new Vector2(0, 1);
-        Teleporter a = make("TeleporterA", level.transform, 1 * tile, 0, "Teleporter").AddComponent<Teleporter>();
-        Teleporter b = make("TeleporterB", level.transform, 3 * tile, 3 * tile, "Teleporter").AddComponent<Teleporter>();
+        Teleporter a = block("TeleporterA", "Teleporter", level.transform, 1, 0).AddComponent<Teleporter>();
+        Teleporter b = block("TeleporterB", "Teleporter", level.transform, 3, 3).AddComponent<Teleporter>();
         a.pair = b;
         b.pair = a;
-        box(a.gameObject, .3f);
-        box(b.gameObject, .3f);
-        GameObject clone = make("PlayerClone", level.transform, -3 * tile, -3 * tile);
+        GameObject clone = block("PlayerClone", "Untagged", level.transform, -3, -3);
         clone.AddComponent<Rigidbody2D>();
-        box(clone, .3f);
         clone.AddComponent<PlayerClone>();
         return level;
     }
@@ -206,9 +205,8 @@ public class Scenes
         Transform crystals = make("Crystals", level.transform).transform;
         block("Crystal1", "Collectible", crystals, 0, 0);
         block("Crystal2", "Collectible", crystals, 1, 0);
-        GameObject goal = make("Goal", level.transform, 0, 0, "Goal");
+        GameObject goal = block("Goal", "Goal", level.transform, 0, 0);
         goal.AddComponent<SpriteRenderer>();
-        box(goal, .3f);
         goal.SetActive(false);
         return level;
     }

@@ -13,13 +13,12 @@ namespace UnityEngine
         internal class SceneRecord
         {
             public int buildIndex;
-            public string name;
         }
 
         public const float step = 0.02f;
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<SceneRecord> scenes = new List<SceneRecord>();
-        internal static SceneRecord active, building, persistent = new SceneRecord { buildIndex = -1, name = "DontDestroyOnLoad" };
+        internal static SceneRecord active, building, persistent = new SceneRecord { buildIndex = -1 };
         internal static int frameCount;
         internal static float levelLoadTime;
         static bool makingPrefab;
