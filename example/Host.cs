@@ -170,7 +170,7 @@ public class Host
 
     static string path(Transform t) => t.parent == null ? t.gameObject.name : path(t.parent) + "/" + t.gameObject.name;
 
-    static string at(GameObject go) => go.transform.position.ToString().Replace(", 0.00)", ")").Replace(", -0.00)", ")");
+    static string at(GameObject go) => ((Vector2)go.transform.position).ToString();
 
     // The screen as text.
     public string show()
