@@ -18,6 +18,15 @@ public class RunTests : Session
         return e;
     }
 
+    // A tile run with no enemies but those the test places.
+    void playTile()
+    {
+        start(("tileLock", 1));
+        openModes();
+        run("swipe left", "wait 1", "play");
+        live<SpawnEnemies>().enabled = false;
+    }
+
     [Fact]
     public void aClassicRunPicksUpCrystalsAndEndsInTheGameOverPanel()
     {
@@ -71,10 +80,7 @@ public class RunTests : Session
     [Fact]
     public void inTileModeEachSwipeIsOneTileAndEveryEnemyStepsWithThePlayer()
     {
-        start(("tileLock", 1));
-        openModes();
-        run("swipe left", "wait 1", "play");
-        live<SpawnEnemies>().enabled = false;
+        playTile();
         GameObject e = enemyAt(2, 0, new Vector2(-1, 0));
         run("wait 0.1");
         Transform spot = e.GetComponent<EnemyMovement>().unsafeSpot.transform;
@@ -101,10 +107,7 @@ public class RunTests : Session
     [Fact]
     public void aTileRunPicksUpTheCrystalAndTheFieldsEdgeHoldsThePlayer()
     {
-        start(("tileLock", 1));
-        openModes();
-        run("swipe left", "wait 1", "play");
-        live<SpawnEnemies>().enabled = false;
+        playTile();
         GameObject collectible = GameObject.FindGameObjectWithTag("Collectible");
         collectible.transform.position = new Vector3(-.4f, 0);
         run("swipe left");

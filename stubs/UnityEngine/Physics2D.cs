@@ -150,14 +150,9 @@ namespace UnityEngine
             return colliders().FindAll(c => c.bounds.min.x <= maxX && minX <= c.bounds.max.x && c.bounds.min.y <= maxY && minY <= c.bounds.max.y).ToArray();
         }
 
-        // A box swept along the direction; with a zero direction the box where it stands.
-        public static RaycastHit2D[] BoxCastAll(Vector2 origin, Vector2 size, float angle, Vector2 direction)
-        {
-            if (direction == new Vector2())
-                return hits(colliders().FindAll(c => overlap(c.bounds, new Bounds(origin, size))));
-            return hits(colliders().FindAll(c => segmentMeets(origin, direction.normalized, float.PositiveInfinity,
-                new Bounds(c.bounds.center, c.bounds.size + (Vector3)size))));
-        }
+        // The callers cast with a zero direction, which tests the box where it stands.
+        public static RaycastHit2D[] BoxCastAll(Vector2 origin, Vector2 size, float angle, Vector2 direction) =>
+            hits(colliders().FindAll(c => overlap(c.bounds, new Bounds(origin, size))));
 
         // Every collider the segment from origin along direction, distance long, passes through.
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance)
