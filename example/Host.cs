@@ -37,10 +37,14 @@ public class Host
     public static void Main()
     {
         Host host = new Host(Environment.TickCount);
-        Console.WriteLine("menu ready; commands: wait S, swipe left|right|up|down, tap, play, menu, call TYPE.METHOD [ARG], show, quit");
+        Console.WriteLine("menu ready; commands: wait S, swipe left|right|up|down, tap, play, menu, call TYPE.METHOD [ARG], show, background, quit");
         string line;
         while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
+        {
             Console.Write(host.run(line));
+            // The system ends a game in the background with no OnApplicationQuit.
+            if (line.Trim() == "background") return;
+        }
         Engine.Quit();
     }
 
@@ -74,6 +78,7 @@ public class Host
                 break;
             case "call": answer = call(words.Length > 1 ? words[1] : "", words.Length > 2 ? words[2] : null); break;
             case "show": answer = show(); break;
+            case "background": Engine.Background(); break;
             default: answer = "unknown command: " + words[0] + "\n"; break;
         }
         return answer + events();

@@ -47,7 +47,9 @@ public class AdPlayer : MonoBehaviour
 
     public void playAd()
     {
-        StartCoroutine(WaitForAd());
+        // A tap while the ad is still awaited restarts the wait, so one ad and one reward follow.
+        StopCoroutine("WaitForAd");
+        StartCoroutine("WaitForAd");
     }
 
     IEnumerator WaitForAd()

@@ -465,6 +465,15 @@ public class DataHandler : MonoBehaviour
         saveData();
     }
 
+    // A backgrounded app may be killed with no quit, so progress is saved on pause too.
+    private void OnApplicationPause(bool pause)
+    {
+        if (pause)
+        {
+            saveData();
+        }
+    }
+
     public void addToCode(int num)
     {
         if (secretUnlocked)

@@ -153,8 +153,9 @@ public class MenuManager : MonoBehaviour
                     // A release counts as a swipe if it travelled more than a quarter of the
                     // half-width, or if the last frame moved fast enough. Otherwise the card
                     // springs back.
-                    if (Mathf.Abs(pressPos.x - t.position.x) > Camera.main.WorldToScreenPoint(screenToWorldSize).x / 4
-                    || Mathf.Abs(t.deltaPosition.x) > Camera.main.WorldToScreenPoint(screenToWorldSize).x / 75)
+                    float screenSize = Camera.main.WorldToScreenPoint(screenToWorldSize).x - Camera.main.WorldToScreenPoint(new Vector3()).x;
+                    if (Mathf.Abs(pressPos.x - t.position.x) > screenSize / 4
+                    || Mathf.Abs(t.deltaPosition.x) > screenSize / 75)
                     {
                         // Mostly vertical releases never change mode, so vertical scrolling does
                         // not flip cards.
@@ -187,6 +188,11 @@ public class MenuManager : MonoBehaviour
                         StartCoroutine(resetGameModePosition());
                     }
 
+                }
+                else if (t.phase == TouchPhase.Canceled)
+                {
+                    // A touch the system cancels springs the cards back, as a short swipe does.
+                    StartCoroutine(resetGameModePosition());
                 }
                 else
                 {

@@ -8,7 +8,7 @@ public class PlayerClone : PlayerMovement {
         if (DataHandler.instance.currentGameMode >= (int)Entries.TILE && DataHandler.instance.currentGameMode <= (int)Entries.EG) {
 
             // The step is taken first. Then the target tile is checked, and the step is undone if
-            // a wall or a closed slide is there.
+            // an enemy, a wall or a closed slide is there.
             if (move != new Vector3()) {
                 rb2d.MovePosition(transform.position + move);
                 lastMove = move;
@@ -28,8 +28,7 @@ public class PlayerClone : PlayerMovement {
                 // enemy
                 foreach (var enemy in colliders) {
                     if (enemy.gameObject.CompareTag("Enemy")) {
-                        // move_state is set but never read, so an enemy on the target tile does
-                        // not block the step.
+                        // An enemy on the target tile blocks the step, as a wall does.
                         move_state = false;
                     } else if (enemy.gameObject.CompareTag("Wall")) {
                         wall = true;
@@ -38,8 +37,8 @@ public class PlayerClone : PlayerMovement {
                     }
                 }
 
-                // wall stops movement
-                if (wall) {
+                // wall or enemy stops movement
+                if (wall || !move_state) {
                     rb2d.MovePosition(transform.position);
                     lastMove = new Vector3();
                 } else if (slide != null) {

@@ -50,6 +50,11 @@ public class LevelTests : Session
         run("swipe right");
         Assert.Equal((tile(0, -2), "8", tile(-2, -1)), (player.transform.position, moves.text, clone.transform.position));
         Assert.Equal(tile(3, -2), enemy.transform.position);
+
+        // An enemy on the clone's next tile holds it, as a wall does.
+        enemy.transform.position = tile(-2, 0);
+        run("swipe up");
+        Assert.Equal(tile(-2, -1), clone.transform.position);
     }
 
     [Fact]

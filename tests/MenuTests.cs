@@ -9,7 +9,7 @@ using Xunit;
 public class MenuTests : Session
 {
     [Fact]
-    public void progressIsLoadedAtStartAndSavedOnQuit()
+    public void progressIsLoadedAtStartAndSavedOnQuitAndInTheBackground()
     {
         start(("HighScore_classic_med", 12), ("Currency", 40), ("Level1", 2), ("tileLock", 1), ("pSkin", 1), ("Secret1", 1), ("Sounds", 0));
         openModes();
@@ -24,6 +24,11 @@ public class MenuTests : Session
         Engine.Quit();
         host = new Host(2);
         Assert.Contains("text Canvas/Currency: 45", run("show"));
+
+        // Sent to the background and ended there, with no quit.
+        run("call DataHandler.addCurrency 5", "background");
+        host = new Host(3);
+        Assert.Equal(50, data.currency);
     }
 
     [Fact]

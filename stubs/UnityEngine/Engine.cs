@@ -185,6 +185,13 @@ namespace UnityEngine
             PlayerPrefs.Save();
         }
 
+        // As the system sends the app to the background: OnApplicationPause(true) for every script.
+        public static void Background()
+        {
+            foreach (MonoBehaviour b in scripts())
+                if (b.awoken) send(b, "OnApplicationPause", true);
+        }
+
         internal static void destroyLater(Object obj, float t)
         {
             if ((object)obj != null) destroys.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
