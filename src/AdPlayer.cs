@@ -59,8 +59,7 @@ public class AdPlayer : MonoBehaviour
             yield return null;
         }
 
-        ShowAdPlacementContent ad = null;
-        ad = Monetization.GetPlacementContent(rewardedVideoAd) as ShowAdPlacementContent;
+        ShowAdPlacementContent ad = Monetization.GetPlacementContent(rewardedVideoAd) as ShowAdPlacementContent;
 
         // Content of any other type shows nothing and never calls AdFinished.
         if (ad != null)

@@ -41,7 +41,7 @@ public class Animate_floatTitle : MonoBehaviour
     {
         if (interactEffect != null)
         {
-            GameObject effect = Instantiate(interactEffect, transform);
+            Instantiate(interactEffect, transform);
         }
     }
 

@@ -10,7 +10,6 @@ public class Autoscale : MonoBehaviour {
         // Width-to-height ratio relative to 1080x1920 portrait; a screen narrower than the
         // reference gives wratio below 1 and shrinks the object evenly on both axes.
         float wratio = (refSize[1] / refSize[0]) * Screen.width / Screen.height;
-        float hratio = (refSize[0] / refSize[1]) * Screen.height / Screen.height;
         // Scale is capped at 1, so wider screens never enlarge the object.
         transform.localScale = new Vector3(wratio>1?1:wratio, wratio > 1 ? 1 : wratio, 1);
 
@@ -20,7 +19,6 @@ public class Autoscale : MonoBehaviour {
     void Update () {
         // Recomputed every frame so rotation or resizing is picked up.
         float wratio = (refSize[1] / refSize[0]) * Screen.width / Screen.height;
-        float hratio = (refSize[0] / refSize[1]) * Screen.height / Screen.height;
         transform.localScale = new Vector3(wratio > 1 ? 1 : wratio, wratio > 1 ? 1 : wratio, 1);
     }
 }

@@ -135,8 +135,6 @@ public class EnemyMovement : MonoBehaviour {
     }
 
     private void movement_tile() {
-        float tileSize = DataHandler.instance.tileSize;
-
         if (speed != 0) {
             return;
         } else {

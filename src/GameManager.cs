@@ -46,7 +46,7 @@ public class GameManager : MonoBehaviour {
         // field points to the prefab, not to the copy in the scene.
         Destroy(playerRenderer);
 
-        GameObject renderer = Instantiate(playerPref_rend, rendererpar.transform);
+        Instantiate(playerPref_rend, rendererpar.transform);
         playerRenderer = playerPref_rend;
 
         // scales down trail by scale
@@ -151,7 +151,6 @@ public class GameManager : MonoBehaviour {
         if (player.GetComponent<PlayerMovement>().dead) return;
 
         // creates empty stars
-        int stars = GetComponent<LevelManager>().levelScore;
         for (int i = 0; i < 3; i++) {
             GameObject star = Instantiate(starPref[0], levelCompleted.transform.Find("Objects").Find("Stars"));
             // Stars sit at x -1, 0, 1 with the middle one raised by 0.2, fanned out by ±15°.

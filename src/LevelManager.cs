@@ -206,7 +206,6 @@ public class LevelManager : MonoBehaviour
                 collectedCrystals += 1;
             }
         }
-        int crystalCount = level.GetComponent<Objectives>().crystals;
         levelScore = level.GetComponent<Objectives>().getStars(i, collectedCrystals);
         // The stored result only ever goes up, so a worse replay keeps the best star count.
         if (DataHandler.instance.levels[DataHandler.instance.currentLevel] < levelScore)

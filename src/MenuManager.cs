@@ -132,7 +132,6 @@ public class MenuManager : MonoBehaviour
 
                 Vector3 screenToWorldSize = modes[0].transform.parent.GetComponent<RectTransform>().sizeDelta;
                 screenToWorldSize /= 2;
-                float speed = 200 * Time.deltaTime;
                 if (t.phase == TouchPhase.Began || touchStartedDuringTransition)
                 {
                     touchStartedDuringTransition = false;
@@ -203,7 +202,6 @@ public class MenuManager : MonoBehaviour
                     modes[beforeGameMode].SetActive(false);
                     modes[nextGameMode].SetActive(true);
                     Vector3 currPos = Camera.main.ScreenToWorldPoint(t.position);
-                    Vector3 prevPos = Camera.main.ScreenToWorldPoint(t.position - pressPos);
                     float diffBMenuObjects = modes[nextGameMode].transform.position.x - modes[gameMode].transform.position.x;
                     modes[gameMode].transform.position = new Vector3(currPos.x + touchOffsetX, 0, 0);
                     modes[nextGameMode].transform.position = new Vector3(currPos.x + touchOffsetX + diffBMenuObjects, 0, 0);

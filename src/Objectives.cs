@@ -124,7 +124,6 @@ public class Objectives : MonoBehaviour
     /// </summary>
     public void starRequire(Transform info)
     {
-        List<GameObject> tmp = new List<GameObject>();
         GameObject holder = null;
         GameObject parent = null;
         // Factor applied to each row's x and y scale once its children are placed.

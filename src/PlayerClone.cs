@@ -17,8 +17,6 @@ public class PlayerClone : PlayerMovement {
                 GameObject slide = null;
 
                 // if can't move
-                BoxCollider2D collider = GetComponent<BoxCollider2D>();
-
                 Vector3 worldPos = snapToGrid(transform.position + move);
                 Collider2D[] colliders;
 
