@@ -25,7 +25,7 @@ public class Animate_floatTitle : MonoBehaviour
     {
         // Eases in after each turn. Speed scales by the squared time since the turn, capped at 1,
         // so 0.5 s in it moves at a quarter speed.
-        transform.position += new Vector3(direction.x, direction.y) * speed * Time.deltaTime * Mathf.Max(Mathf.Pow(Mathf.Clamp(timePassedSinceDirectionChange, -1f, 1f), 2));
+        transform.position += new Vector3(direction.x, direction.y) * speed * Time.deltaTime * Mathf.Pow(Mathf.Clamp(timePassedSinceDirectionChange, -1f, 1f), 2);
 
         timePassedSinceDirectionChange += Time.deltaTime;
         if (timePassedSinceDirectionChange >= timePerDirection)
