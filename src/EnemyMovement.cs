@@ -101,10 +101,9 @@ public class EnemyMovement : MonoBehaviour {
         if (DataHandler.instance.currentGameMode == (int) Entries.TILE || DataHandler.instance.currentGameMode == (int) Entries.EG) {
             if (!DataHandler.instance.paused) {
                 if (speed != 0) {
-                    // One step is exactly one tile along move, scaled per axis; the name startPos
-                    // is the target position.
-                    Vector3 startPos = transform.position + new Vector3(move.x * scale.x, move.y * scale.y) * DataHandler.instance.tileSize;
-                    rb2d.MovePosition(startPos);
+                    // One step is exactly one tile along move, scaled per axis.
+                    Vector3 targetPos = transform.position + new Vector3(move.x * scale.x, move.y * scale.y) * DataHandler.instance.tileSize;
+                    rb2d.MovePosition(targetPos);
                     // Resetting speed means each time speed is set to 1 gives exactly one tile
                     // step.
                     speed = 0;

@@ -60,7 +60,7 @@ public class LevelManager : MonoBehaviour
             GameObject bg = objectivesBoard.transform.Find("Bg").gameObject;
             int objectiveCount = threeObjectives.Count;
             float width = bg.GetComponent<RectTransform>().sizeDelta.x;
-            float hieght = bg.GetComponent<RectTransform>().sizeDelta.y;
+            float height = bg.GetComponent<RectTransform>().sizeDelta.y;
             for (int i = 0; i < objectiveCount; i++)
             {
                 GameObject pickup = threeObjectives[i];
@@ -69,7 +69,7 @@ public class LevelManager : MonoBehaviour
                 string label = o.iconToLabel(pickup, threeObjectives.IndexOf(pickup) == i);
                 GameObject newPickup = o.createIcon(
                             pickup,
-                            new Vector3(width / 4 * (i - objectiveCount / 2), -hieght / 5),
+                            new Vector3(width / 4 * (i - objectiveCount / 2), -height / 5),
                             bg.transform,
                             label
                             );

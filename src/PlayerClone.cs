@@ -24,14 +24,14 @@ public class PlayerClone : PlayerMovement {
                 colliders = Physics2D.OverlapAreaAll(worldPos, worldPos);
 
                 // enemy
-                foreach (var enemy in colliders) {
-                    if (enemy.gameObject.CompareTag("Enemy")) {
+                foreach (var other in colliders) {
+                    if (other.gameObject.CompareTag("Enemy")) {
                         // An enemy on the target tile blocks the step, as a wall does.
                         move_state = false;
-                    } else if (enemy.gameObject.CompareTag("Wall")) {
+                    } else if (other.gameObject.CompareTag("Wall")) {
                         wall = true;
-                    } else if (enemy.gameObject.CompareTag("Slide")) {
-                        slide = enemy.gameObject;
+                    } else if (other.gameObject.CompareTag("Slide")) {
+                        slide = other.gameObject;
                     }
                 }
 
