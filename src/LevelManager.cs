@@ -28,7 +28,7 @@ public class LevelManager : MonoBehaviour
     {
         // Everything below runs only in game mode 2; other modes keep the infinity-mode objects as
         // the scene has them.
-        if (DataHandler.instance.currentGameMode == 2)
+        if (DataHandler.instance.currentGameMode == (int)Entries.EG)
         {
             //instantiate level
             Vector2 scale = DataHandler.instance.scale;
@@ -142,7 +142,7 @@ public class LevelManager : MonoBehaviour
 
     private void Update()
     {
-        if (DataHandler.instance.currentGameMode != 2) return;
+        if (DataHandler.instance.currentGameMode != (int)Entries.EG) return;
 
         // Red once the count goes negative, orange while moves are restricted. The colour is never
         // set back, so it stays red.
@@ -179,7 +179,7 @@ public class LevelManager : MonoBehaviour
         
         // Out-of-moves fires only at exactly zero, in restricted mode, before the level is
         // cleared.
-        if (int.Parse(scoreText.text) == 0 && !levelCleared && level.GetComponent<Objectives>().restrictedMoves && !levelCleared)
+        if (int.Parse(scoreText.text) == 0 && !levelCleared && level.GetComponent<Objectives>().restrictedMoves)
         {
             player.GetComponent<PlayerMovement>().outOfMoves();
         }
