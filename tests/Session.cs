@@ -46,7 +46,7 @@ public abstract class Session : IDisposable
         return condition();
     }
 
-    // No job may log an error or an exception on its way.
+    // Nothing a test runs may log an error or an exception on its way.
     public void Dispose()
     {
         string[] errors = Engine.errors.ToArray();
